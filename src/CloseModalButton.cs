@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CloseModalButton : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	
+	void OnTouchDown(){
+		Destroy(GameObject.Find("GUI_Modal"));
+	}
+}

@@ -1,0 +1,57 @@
+using UnityEngine;
+
+public class SmoothFollow2DC_GUI : MonoBehaviour {
+	public GameObject target;
+	
+	private float _yPos;
+	 
+	private GameObject ctrlJoystick;
+	private GameObject ctrlButtons;
+	
+	void Awake () {
+		useGUILayout = false;	
+	}
+	
+	void Start () {		
+		ctrlJoystick = transform.FindChild("Joystick").gameObject;
+		ctrlButtons = transform.FindChild("gui_game_mobile").gameObject;
+		
+		//FORCE CAMERA WIDTH IS____________________________________________
+		float targetaspect = 16.0f / 9.0f;
+		float windowaspect = (float)Screen.width / (float)Screen.height;
+		float scaleheight = windowaspect / targetaspect;
+		
+		Camera _c = GetComponent<Camera>();
+		
+		if (scaleheight < 1.0f) {
+			Rect rect = _c.rect;
+			rect.width = 1.0f;
+			rect.height = scaleheight;
+			rect.x = 0;
+			rect.y = (1.0f - scaleheight) / 2.0f;
+			_c.rect = rect;
+		}
+		else
+		{
+			float scalewidth = 1.0f / scaleheight;
+			
+			Rect rect = _c.rect;
+			rect.width = scalewidth;
+			rect.height = 1.0f;
+			rect.x = (1.0f - scalewidth) / 2.0f;
+			rect.y = 0;
+			_c.rect = rect;
+		}
+		//END_____________________________________________________________
+	}
+	
+	public void disableControls() {
+		ctrlJoystick.SetActive(false);
+		ctrlButtons.SetActive(false);
+	}
+	
+	public void enableControls() {
+		ctrlJoystick.SetActive(true);
+		ctrlButtons.SetActive(true);
+	}
+}
