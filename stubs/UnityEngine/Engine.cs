@@ -200,9 +200,9 @@ namespace UnityEngine {
 			if (!o) return;
 			if (o is GameObject g) {
 				foreach (Transform c in g.transform) DestroyNow(c.gameObject);
-				foreach (Component c in g.comps.ToList()) DestroyNow(c);
+				foreach (Component c in g.comps.Skip(1).ToList()) DestroyNow(c);
 				g.transform.SetParentRaw(null);
-				g.destroyed = true;
+				g.destroyed = g.transform.destroyed = true;
 				objects.Remove(g);
 			} else if (o is Transform t) {
 				DestroyNow(t.gameObject);
