@@ -65,7 +65,7 @@ public class RewindableElement {
 		//Clamp the movementindex to fix index out of range.
 		//Fixes it from the value changing back and forth.
 		if (Rewind.MovementIndex > MovementsPosition.Count-1) {
-			Rewind.MovementIndex = MovementsPosition.Count;
+			Rewind.MovementIndex = MovementsPosition.Count - 1;
 		}
 		
 		// Rewinding runs before isRewinding is set, so the frame on which death is first seen is
@@ -75,6 +75,7 @@ public class RewindableElement {
 			isRewinding = true;
 		} else {
 			isRewinding = false;
+			didReset = false;
 		}
 	}
 	

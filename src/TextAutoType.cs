@@ -42,10 +42,6 @@ public class TextAutoType : MonoBehaviour {
 	IEnumerator autoType () {
 		yield return new WaitForSeconds(startDelay);
 		
-		// The removal delay counts from when typing starts, not from when it finishes.
-		if(removeOnceDone)
-			StartCoroutine("remove");
-		
 		str = string.Empty;
 		// Empty text types nothing, and only doneSound plays.
 		for(int i = 0; i < text.Length; i++) {
@@ -58,6 +54,10 @@ public class TextAutoType : MonoBehaviour {
 		}
 		
 		if(doneSound) audio.PlayOneShot(doneSound);
+		
+		// The removal delay counts from when the last letter is typed.
+		if(removeOnceDone)
+			StartCoroutine("remove");
 		
 		StopCoroutine("autoType");
 	}
