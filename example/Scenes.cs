@@ -131,6 +131,7 @@ public static class Scenes {
 
 		Transform character = Obj("Character", Obj("Render", player.transform).transform).transform;
 		character.gameObject.AddComponent<Animator>();
+		character.gameObject.AddComponent<PlayerAnimationEvents>();
 		Transform spine = character;
 		foreach (string bone in new[] { "Hips", "Spine", "Spine1", "Spine2" }) spine = Obj("mixamorig:" + bone, spine).transform;
 		Obj("mixamorig:LeftArm", Obj("mixamorig:LeftShoulder", spine).transform);
@@ -152,6 +153,5 @@ public static class Scenes {
 		playerGun.playerWeaponBullet_bazooka = bullet;
 		player.AddComponent<PlayerStats>().blood = blood;
 		player.AddComponent<RopeControlCustom>();
-		player.AddComponent<PlayerAnimationEvents>();
 	}
 }

@@ -36,6 +36,31 @@ public abstract class GameTest {
 
 	protected static void Run (float seconds) => Engine.Run(seconds);
 
+	/// <summary>Loads level_1 with the GUI camera's joystick handed to the player's controls.</summary>
+	protected static void JoystickLevel () {
+		Engine.AddScene("joystick_1", () => {
+			Scenes.Level();
+			Player.GetComponent<APCharacterController>().m_inputs.joystick = GameObject.Find("Joystick").GetComponent<CNJoystick>();
+		});
+		Engine.LoadLevel("joystick_1");
+		Engine.Step();
+	}
+
+	protected static Transform Pool => GameObject.Find("pool_main").transform;
+
+	protected static int Count (string name) => Object.FindObjectsOfType<GameObject>().Count(g => g.name == name);
+
+	protected static int Hearts => GameObject.FindGameObjectsWithTag("Player_Heart").Length;
+
+	/// <summary>Fires player bullets straight into the target, one a frame.</summary>
+	protected static void HitWithBullets (GameObject target, int bullets) {
+		PlayerGun gun = Player.GetComponent<PlayerGun>();
+		for (int i = 0; i < bullets; i++) {
+			PathologicalGames.PoolManager.Pools["main"].Spawn(gun.playerWeaponBullet_single.transform, target.transform.position, Quaternion.identity);
+			Engine.Step();
+		}
+	}
+
 	/// <summary>Adds objects to the running scene the way a scene load does.</summary>
 	protected static T Build<T> (System.Func<T> build) {
 		T made = default;
