@@ -109,8 +109,8 @@ public static class Scenes {
 	}
 
 	/// <summary>An enemy with a body, an enemy_body child with its animations, and its score and death prefabs.</summary>
-	public static T Enemy<T> (string name, float x, GameObject scoreText, GameObject deathEffect) where T : MonoBehaviour {
-		GameObject go = Obj(name, null, x, 1.05f, "enemy");
+	public static T Enemy<T> (string name, float x, GameObject scoreText, GameObject deathEffect, Transform parent = null) where T : MonoBehaviour {
+		GameObject go = Obj(name, parent, x, 1.05f, "enemy");
 		go.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
 		go.AddComponent<Rigidbody2D>();
 		Animation body = Obj("enemy_body", go.transform).AddComponent<Animation>();
