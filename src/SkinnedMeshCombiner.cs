@@ -82,13 +82,13 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 		// Each UV is remapped into its source renderer's atlas rect. This assumes every renderer
 		// added a texture, so rect q matches renderer q.
 		for(int v = 0; v < oldUVs.Length; v++) {
-			oldUVs[v].x = Mathf.Lerp(uvs[q].xMin, uvs[q].xMax, atlasUVs[v].x);
-			oldUVs[v].y = Mathf.Lerp(uvs[q].yMin, uvs[q].yMax, atlasUVs[v].y);
-			
 			if(v >= vertexOffsets[q] + _vertexOffset) {
 				_vertexOffset += vertexOffsets[q];
 				q++;
 			}
+			
+			oldUVs[v].x = Mathf.Lerp(uvs[q].xMin, uvs[q].xMax, atlasUVs[v].x);
+			oldUVs[v].y = Mathf.Lerp(uvs[q].yMin, uvs[q].yMax, atlasUVs[v].y);
 		}
 		
 		Material skinnedMeshMaterial = new Material(Shader.Find("Mobile/Diffuse"));

@@ -27,14 +27,18 @@ namespace GoogleMobileAds.Api {
 		public void LoadAd (AdRequest request) {
 			GameObject loader = new GameObject("BannerView loader");
 			UnityEngine.Object.DontDestroyOnLoad(loader);
-			loader.AddComponent<Loader>().banner = this;
+			Loader load = loader.AddComponent<Loader>();
+			load.banner = this;
+			load.frame = Time.frameCount;
 		}
 		public void Show () { IsShown = true; }
 		public void Hide () { IsShown = false; }
 
 		class Loader : MonoBehaviour {
 			public BannerView banner;
+			public int frame;
 			void Update () {
+				if (Time.frameCount <= frame) return;
 				if (banner.AdLoaded != null) banner.AdLoaded(banner, EventArgs.Empty);
 				Destroy(gameObject);
 			}
