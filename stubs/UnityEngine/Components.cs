@@ -60,7 +60,6 @@ namespace UnityEngine {
 				return s;
 			}
 		}
-		public void AddClip(AnimationClip clip, string newName) => _ = this[newName];
 		AnimationState Current {
 			get {
 				while (current != null && (current.wrapMode == WrapMode.Default || current.wrapMode == WrapMode.Once) && Time.now - current.start >= current.length) {

@@ -130,7 +130,6 @@ namespace UnityEngine {
 		public Animation animation => go.animation;
 		public ParticleSystem particleSystem => go.particleSystem;
 		public Light light => go.light;
-		public Component GetComponent(Type t) => go.GetComponent(t);
 		public T GetComponent<T>() where T : class => go.GetComponent<T>();
 		public T[] GetComponents<T>() where T : class => go.GetComponents<T>();
 		public T[] GetComponentsInChildren<T>() where T : class => go.GetComponentsInChildren<T>();
