@@ -55,7 +55,7 @@ public class TextAutoType : MonoBehaviour {
 		
 		if(doneSound) audio.PlayOneShot(doneSound);
 		
-		// The removal delay counts from when the last letter is typed.
+		// The removal delay starts once typing has finished, after the last letter.
 		if(removeOnceDone)
 			StartCoroutine("remove");
 		
