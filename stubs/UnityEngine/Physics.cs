@@ -109,7 +109,6 @@ namespace UnityEngine {
 			foreach (GameObject g in Engine.Live()) {
 				Rigidbody2D b = g.rigidbody2D;
 				if (b == null || b.isKinematic || b.sleeping) continue;
-				if (b.drag > 0) b.velocity *= 1 / (1 + b.drag * dt);
 				g.transform.position += (Vector3)(b.velocity * dt);
 			}
 			Engine.PhysicsContacts();
