@@ -251,9 +251,9 @@ namespace UnityEngine {
 		}
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map) {
 			object Remap(object v) => v is Object o && map.TryGetValue(o, out var n) ? n : v;
-			for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
+			for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType) {
+				bool script = typeof(MonoBehaviour).IsAssignableFrom(t) && t.Assembly != typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					bool script = typeof(MonoBehaviour).IsAssignableFrom(t) && t.Assembly != typeof(Engine).Assembly;
 					if (f.IsInitOnly || f.IsDefined(typeof(System.NonSerializedAttribute)) || script && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
 					object v = f.GetValue(from);
 					if (v is System.Array a) {
@@ -263,11 +263,12 @@ namespace UnityEngine {
 					} else if (v is IDictionary || v is IList) v = System.Activator.CreateInstance(v.GetType(), v);
 					f.SetValue(to, Remap(v));
 				}
+			}
 			if (from is Behaviour fb) ((Behaviour)to).enabled = fb.enabled;
 		}
 
 		internal static void PhysicsContacts() {
-			var colliders = Live().SelectMany(g => g.comps.OfType<Collider2D>()).Where(c => c.enabled && !c.destroyed).ToList();
+			var colliders = Physics2D.Colliders();
 			var now = new Dictionary<(Collider2D, Collider2D), bool>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++) {

@@ -103,8 +103,9 @@ namespace UnityEngine {
 			var key = (System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2));
 			if (ignore) ignored.Add(key); else ignored.Remove(key);
 		}
-		public static Collider2D OverlapPoint(Vector2 point) =>
-			Engine.Live().SelectMany(g => g.comps.OfType<Collider2D>()).FirstOrDefault(c => c.enabled && !c.destroyed && c.Holds(point));
+		public static Collider2D OverlapPoint(Vector2 point) => Colliders().FirstOrDefault(c => c.Holds(point));
+		internal static List<Collider2D> Colliders() =>
+			Engine.Live().SelectMany(g => g.comps.OfType<Collider2D>()).Where(c => c.enabled && !c.destroyed).ToList();
 		internal static void Step(float dt) {
 			foreach (GameObject g in Engine.Live()) {
 				Rigidbody2D b = g.rigidbody2D;
