@@ -108,11 +108,14 @@ public static class Scenes {
 		caster.attackobject = magic;
 	}
 
-	/// <summary>An enemy with a body, an enemy_body child with its animations, and its score and death prefabs.</summary>
+	/// <summary>An enemy with a body, a stomp trigger on top, an enemy_body child with its animations, and its score and death prefabs.</summary>
 	public static T Enemy<T> (string name, float x, GameObject scoreText, GameObject deathEffect, Transform parent = null) where T : MonoBehaviour {
 		GameObject go = Obj(name, parent, x, 1.05f, "enemy");
 		go.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
 		go.AddComponent<Rigidbody2D>();
+		BoxCollider2D stomp = Obj("stomp", go.transform, 0, 1.25f).AddComponent<BoxCollider2D>();
+		stomp.size = new Vector2(1, 0.4f);
+		stomp.isTrigger = true;
 		Animation body = Obj("enemy_body", go.transform).AddComponent<Animation>();
 		foreach (string state in new[] { "idle", "magic_attack", "dying" }) body[state].length = 0.5f;
 		body["idle"].wrapMode = WrapMode.Loop;
@@ -151,7 +154,12 @@ public static class Scenes {
 		playerGun.playerWeaponBullet_single = bullet;
 		playerGun.playerWeaponBullet_spread = bullet;
 		playerGun.playerWeaponBullet_bazooka = bullet;
-		player.AddComponent<PlayerStats>().blood = blood;
+		PlayerStats stats = player.AddComponent<PlayerStats>();
+		stats.blood = blood;
+		stats.heartDeduct = Clip("heart_deduct");
+		stats.heartAdd = Clip("heart_add");
+		stats.bloodPop = Clip("blood_pop");
+		stats.dying = Clip("dying");
 		player.AddComponent<RopeControlCustom>();
 	}
 }

@@ -16,7 +16,7 @@ public class PlayerStats : MonoBehaviour {
 
 	Rewind rewind;
 	bool dieByHearts = false;
-	bool dieByFall = false;
+	public bool dieByFall = false;
 	bool deathEffectPlaying = false;
 	bool deathEffectPlayed = false;
 
@@ -60,7 +60,7 @@ public class PlayerStats : MonoBehaviour {
 		}
 
 		// Dropping below the camera's playerMaxY counts as death. dieByFall stops this from firing
-		// again on later frames.
+		// again on later frames until a rewind has ended.
 		if(_player.transform.position.y < _camera.GetComponent<SmoothFollow2DC>().playerMaxY && !Game_State.player_dead && !dieByFall){
 			Game_State.player_dead = true;
 			dieByFall = true;

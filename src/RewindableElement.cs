@@ -181,6 +181,8 @@ public class RewindableElement {
 			
 			Game_State.rewind_allowed = false;
 			Game_State.player_dead = false;
+			// Arms the player's fall check again for the next fall.
+			_ps.dieByFall = false;
 		}
 		
 		didReset = false;

@@ -38,11 +38,13 @@ public class BossTests : GameTest {
 		});
 	}
 
+	/// <summary>The player walks through the boss trigger into the arena.</summary>
 	static void Enter () {
 		Object.Destroy(GameObject.Find("enemy_3"));
 		Run(0.1f);
 		Player.transform.position = new Vector3(5, 1, 0);
 		Run(0.05f);
+		Player.transform.position = new Vector3(8, 1, 0);
 	}
 
 	static GameObject[] Minions => Pool.Cast<Transform>().Where(t => t.name == "minion(Clone)").Select(t => t.gameObject).ToArray();

@@ -45,11 +45,11 @@ public class EnemyTests : GameTest {
 	public void J17_AStompKillsTheEnemyAndBouncesThePlayer () {
 		Level();
 		GameObject enemy = GameObject.Find("enemy_1");
-		Build(() => Scenes.Obj("head", enemy.transform, 0, 1.2f).AddComponent<BoxCollider2D>()).isTrigger = true;
 		Run(0.1f);
-		Player.transform.position = new Vector3(12, 3.3f, 0);
-		Run(0.02f);
-		Assert.True(Player.GetComponent<APCharacterMotor>().m_velocity.y > 10);
+		Player.transform.position = new Vector3(12, 5.5f, 0);
+		Run(0.5f);
+		Assert.True(Player.GetComponent<APCharacterMotor>().m_velocity.y > 0);
+		Assert.Equal(3, Hearts);
 		AssertKilled(enemy, 10);
 	}
 

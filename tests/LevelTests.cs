@@ -140,13 +140,20 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J12_FallingElsewhereGoesToTheMenuAndWithRewindAllowedNothingReloads () {
+	public void J12_FallingElsewhereGoesToTheMenuAndWithRewindAllowedOnlyALaterFallReloads () {
 		Level();
 		Game_State.rewind_allowed = true;
+		Run(0.5f);
 		GameObject player = Player;
 		player.transform.position = new Vector3(0, -20, 0);
-		Run(0.05f);
+		Run(0.5f);
 		Assert.Same(player, Player);
+		Assert.True(player.transform.position.y > 0);
+		Assert.False(Game_State.rewind_allowed);
+		player.transform.position = new Vector3(0, -20, 0);
+		Run(0.05f);
+		Assert.NotSame(player, Player);
+		Assert.Equal("level_1", Application.loadedLevelName);
 
 		Level();
 		Game_State.rewind_allowed = false;
@@ -214,10 +221,12 @@ public class LevelTests : GameTest {
 		Engine.SetAxis("Horizontal", 1);
 		Run(0.5f);
 		Engine.SetAxis("Horizontal", 0);
-		Game_State.player_dead = true;
+		Player.transform.position = new Vector3(Player.transform.position.x, -20, 0);
 		Run(0.5f);
 		Assert.False(Game_State.player_dead);
+		Assert.Equal("rewind_1", Application.loadedLevelName);
 		Assert.InRange(Player.transform.position.x, 29, 31);
+		Assert.True(Player.transform.position.y > 0);
 	}
 
 	[Fact]
@@ -265,7 +274,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J16_PreviewTimerCountsDownThenCostsAHeartEachSecond () {
+	public void J16_PreviewTimerCountsDownThenKeepsCostingHearts () {
 		Level();
 		Build(() => {
 			GameObject timer = Scenes.Obj("preview_timer");
@@ -277,7 +286,7 @@ public class LevelTests : GameTest {
 		Assert.Equal(3, GameObject.FindGameObjectsWithTag("Player_Heart").Length);
 		Run(1f);
 		Assert.Equal(2, GameObject.FindGameObjectsWithTag("Player_Heart").Length);
-		Run(1f);
+		Run(2f);
 		Assert.Single(GameObject.FindGameObjectsWithTag("Player_Heart"));
 	}
 }

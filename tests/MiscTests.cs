@@ -143,13 +143,16 @@ public class MiscTests : GameTest {
 		});
 		TimeLifeLimit[] timed = Build(() => new[] { Scenes.Obj("timed").AddComponent<TimeLifeLimit>(), Scenes.Obj("random").AddComponent<TimeLifeLimit>() });
 		timed[1].randomTimeAfterLimit = true;
+		Engine.Step();
+		float born = Time.time;
 		Run(0.25f);
 		Assert.True(moving);
 		Run(0.1f);
 		Assert.False(moving);
-		Run(2.5f);
-		Assert.True(timed[0]);
-		Run(0.2f);
+		while (Time.time < born + timed[0].TimeLimit) {
+			Assert.True(timed[0]);
+			Engine.Step();
+		}
 		Assert.False(timed[0]);
 		Run(2f);
 		Assert.False(timed[1]);
@@ -170,6 +173,14 @@ public class MiscTests : GameTest {
 		Assert.InRange(follow.ShakeIntensity, 0.01f, 0.45f);
 		Assert.Equal(5, follow.transform.position.y, 3);
 		Assert.Equal(new Rect(0, 0, 1, 1), follow.GetComponent<Camera>().rect);
+
+		Engine.SetScreen(1024, 768);
+		Level();
+		foreach (string camera in new[] { "Main Camera", "GUI Camera" }) {
+			Rect rect = GameObject.Find(camera).GetComponent<Camera>().rect;
+			Assert.Equal(0.125f, rect.y, 3);
+			Assert.Equal(0.75f, rect.height, 3);
+		}
 	}
 
 	[Fact]

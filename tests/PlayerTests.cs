@@ -142,15 +142,17 @@ public class PlayerTests : GameTest {
 	public void J11_TouchingAnEnemyPushesItAwayAndCostsAHeartThenGivesTimeWithoutHarm () {
 		Level();
 		PlayerStats stats = Player.GetComponent<PlayerStats>();
-		stats.heartDeduct = Scenes.Clip("ouch");
 		Run(1.6f);
 		GameObject enemy = GameObject.Find("enemy_1");
 		enemy.transform.position = new Vector3(0.9f, 1, 0);
 		Run(0.05f);
 		Assert.Equal(2, Hearts);
 		Assert.True(enemy.rigidbody2D.velocity.x > 0);
+		Assert.True(enemy.transform.FindChild("enemy_body").gameObject.activeSelf);
 		Assert.True(Game_State.player_powerup_godmode);
-		stats.loseHeart();
+		Run(0.3f);
+		GameObject.Find("enemy_3").transform.position = Player.transform.position;
+		Run(0.05f);
 		Assert.Equal(2, Hearts);
 		Run(1.5f);
 		Assert.False(Game_State.player_powerup_godmode);
@@ -163,8 +165,10 @@ public class PlayerTests : GameTest {
 		Level();
 		PlayerStats stats = Player.GetComponent<PlayerStats>();
 		GameObject player = Player;
-		stats.loseHeart();
-		stats.loseHeart();
+		for (int i = 0; i < 2; i++) {
+			stats.loseHeart();
+			Run(1.6f);
+		}
 		Assert.False(Game_State.player_dead);
 		stats.loseHeart();
 		Assert.True(Game_State.player_dead);
@@ -247,11 +251,19 @@ public class PlayerTests : GameTest {
 		Assert.True(links[2].rigidbody2D.velocity.x > 0);
 		Assert.True(Player.GetComponent<APCharacterController>().playCustomAnimation);
 
+		Engine.SetAxis("Horizontal", 0);
 		Tap(ScreenOf(GameObject.Find("btn_jump")));
 		Assert.Null(Player.transform.parent);
-		Assert.True(Player.GetComponent<APCharacterMotor>().m_velocity.y > 15);
+		APCharacterMotor motor = Player.GetComponent<APCharacterMotor>();
+		Assert.True(motor.m_velocity.y > 15);
 		Assert.False(links[0].collider2D.enabled);
-		Run(1f);
+		float exitSpeed = motor.m_velocity.x, x = Player.transform.position.x;
+		Assert.True(exitSpeed > 1);
+		float t = Time.time;
+		Run(0.4f);
+		float travelled = Player.transform.position.x - x, time = Time.time - t;
+		Assert.InRange(travelled, exitSpeed * (time - Time.fixedDeltaTime), exitSpeed * (time + Time.fixedDeltaTime));
+		Run(0.6f);
 		Assert.True(links[0].collider2D.enabled);
 	}
 

@@ -21,7 +21,7 @@ namespace UnityEngine {
 		public override string ToString() => name;
 
 		public static void Destroy(Object o) => Destroy(o, 0);
-		public static void Destroy(Object o, float t) { if (o) Engine.destroyQueue.Add((o, Time.time + t)); }
+		public static void Destroy(Object o, float t) { if (o) Engine.destroyQueue.Add((o, Time.now + t)); }
 		public static void DestroyImmediate(Object o) => Engine.DestroyNow(o);
 		public static void DestroyImmediate(Object o, bool allowDestroyingAssets) => Engine.DestroyNow(o);
 		public static Object Instantiate(Object original) => Engine.Clone(original, null);

@@ -1,5 +1,6 @@
 // Stand-in for the Unity 4 engine's host (not Unity API): the driver that lists the scenes, steps the frames,
-// runs the scripts' life cycle, coroutines and messages, delivers 2D contacts, feeds input and resets the world.
+// runs the scripts' life cycle, coroutines and messages, delivers 2D contacts, feeds input, sets the screen
+// size and resets the world.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +11,7 @@ namespace UnityEngine {
 	public static class Engine {
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Coroutine> routines = new List<Coroutine>();
-		internal static List<(Object o, float at)> destroyQueue = new List<(Object, float)>();
+		internal static List<(Object o, double at)> destroyQueue = new List<(Object, double)>();
 		internal static readonly List<(string name, System.Action build)> scenes = new List<(string, System.Action)>();
 		static readonly List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
 		static int building;
@@ -27,7 +28,7 @@ namespace UnityEngine {
 		public static void Reset() {
 			objects = new List<GameObject>();
 			routines = new List<Coroutine>();
-			destroyQueue = new List<(Object, float)>();
+			destroyQueue = new List<(Object, double)>();
 			contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 			scenes.Clear();
 			pendingAwake.Clear();
@@ -43,6 +44,7 @@ namespace UnityEngine {
 			Random.rng = new System.Random(1);
 			Application.loadedLevel = -1;
 			Application.loadedLevelName = "";
+			SetScreen(1280, 720);
 		}
 
 		/// <summary>Lists a scene in build order with the method that builds it.</summary>
@@ -109,6 +111,9 @@ namespace UnityEngine {
 			if (!held && Input.held) Input.up = true;
 			Input.held = held;
 		}
+
+		/// <summary>Sets the screen size in pixels.</summary>
+		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
 		/// <summary>Feeds an input axis such as "Horizontal".</summary>
 		public static void SetAxis(string axis, float value) => Input.axes[axis] = value;

@@ -30,8 +30,8 @@ namespace UnityEngine {
 	}
 
 	public static class Screen {
-		public static int width => 1280;
-		public static int height => 720;
+		public static int width { get; internal set; } = 1280;
+		public static int height { get; internal set; } = 720;
 	}
 
 	public class AsyncOperation : YieldInstruction {

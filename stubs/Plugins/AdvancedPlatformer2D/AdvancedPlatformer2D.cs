@@ -48,7 +48,7 @@ public class APCharacterController : MonoBehaviour {
 	void FixedUpdate () {
 		APCharacterMotor motor = GetMotor();
 		float axis = m_inputs.m_axisX.GetRawValue();
-		if (axis != 0 || !forceSlide) motor.m_velocity.x = axis * walkSpeed;
+		if (axis != 0 || !forceSlide && motor.grounded) motor.m_velocity.x = axis * walkSpeed;
 		if (axis != 0) motor.m_faceRight = axis > 0;
 		if (motor.grounded) {
 			m_jump.m_airJumpCount = airJumps;
