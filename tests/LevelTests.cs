@@ -191,6 +191,16 @@ public class LevelTests : GameTest {
 		Assert.False(Game_State.checkpoint);
 	}
 
+	/// <summary>Drops the player below the camera; the rewind brings it back between the given x and play goes on.</summary>
+	static void FallAndRewindTo (float fromX, float toX) {
+		Player.transform.position = new Vector3(Player.transform.position.x, -20, 0);
+		Run(0.5f);
+		Assert.False(Game_State.player_dead);
+		Assert.Equal("rewind_1", Application.loadedLevelName);
+		Assert.InRange(Player.transform.position.x, fromX, toX);
+		Assert.True(Player.transform.position.y > 0);
+	}
+
 	[Fact]
 	public void J14_RewindMovesTheBodiesBackAfterAFallAndWorksASecondTime () {
 		Engine.AddScene("rewind_1", () => {
@@ -207,12 +217,7 @@ public class LevelTests : GameTest {
 		Assert.True(Game_State.rewind_allowed);
 		Engine.SetAxis("Horizontal", 0);
 		float liftY = GameObject.Find("lift").transform.position.y;
-		Player.transform.position = new Vector3(Player.transform.position.x, -20, 0);
-		Run(0.5f);
-		Assert.False(Game_State.player_dead);
-		Assert.Equal("rewind_1", Application.loadedLevelName);
-		Assert.InRange(Player.transform.position.x, 0, 3);
-		Assert.True(Player.transform.position.y > 0);
+		FallAndRewindTo(0, 3);
 		Assert.True(GameObject.Find("lift").transform.position.y < liftY);
 
 		Player.transform.position = new Vector3(30, 1, 0);
@@ -221,12 +226,7 @@ public class LevelTests : GameTest {
 		Engine.SetAxis("Horizontal", 1);
 		Run(0.5f);
 		Engine.SetAxis("Horizontal", 0);
-		Player.transform.position = new Vector3(Player.transform.position.x, -20, 0);
-		Run(0.5f);
-		Assert.False(Game_State.player_dead);
-		Assert.Equal("rewind_1", Application.loadedLevelName);
-		Assert.InRange(Player.transform.position.x, 29, 31);
-		Assert.True(Player.transform.position.y > 0);
+		FallAndRewindTo(29, 31);
 	}
 
 	[Fact]
