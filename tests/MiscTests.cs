@@ -181,6 +181,9 @@ public class MiscTests : GameTest {
 			Assert.Equal(0.125f, rect.y, 3);
 			Assert.Equal(0.75f, rect.height, 3);
 		}
+		Run(0.5f);
+		Tap(ScreenOf(GameObject.Find("btn_jump")));
+		Assert.True(Player.GetComponent<APCharacterMotor>().m_velocity.y > 0);
 	}
 
 	[Fact]

@@ -72,8 +72,8 @@ public abstract class GameTest {
 	protected static Vector3 ScreenOf (GameObject gui) {
 		Camera cam = GameObject.Find("GUI Camera").GetComponent<Camera>();
 		Vector3 d = gui.transform.position - cam.transform.position;
-		float aspect = (float)Screen.width / Screen.height;
-		return new Vector3((d.x / (cam.orthographicSize * aspect) + 1) / 2 * Screen.width, (d.y / cam.orthographicSize + 1) / 2 * Screen.height, 0);
+		float x = cam.rect.x * Screen.width, y = cam.rect.y * Screen.height, w = cam.rect.width * Screen.width, h = cam.rect.height * Screen.height;
+		return new Vector3(x + (d.x / (cam.orthographicSize * w / h) + 1) / 2 * w, y + (d.y / cam.orthographicSize + 1) / 2 * h, 0);
 	}
 
 	protected static void Tap (Vector3 at) {

@@ -108,9 +108,9 @@ namespace UnityEngine {
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
 		public Vector3 ScreenToWorldPoint(Vector3 p) {
-			float aspect = (float)Screen.width / Screen.height;
+			float x = rect.x * Screen.width, y = rect.y * Screen.height, w = rect.width * Screen.width, h = rect.height * Screen.height;
 			Vector3 c = transform.position;
-			return new Vector3(c.x + (p.x / Screen.width * 2 - 1) * orthographicSize * aspect, c.y + (p.y / Screen.height * 2 - 1) * orthographicSize, c.z + p.z);
+			return new Vector3(c.x + ((p.x - x) / w * 2 - 1) * orthographicSize * w / h, c.y + ((p.y - y) / h * 2 - 1) * orthographicSize, c.z + p.z);
 		}
 	}
 
