@@ -36,13 +36,15 @@ public class AttackBomb : MonoBehaviour {
 			audio.PlayOneShot(soundEffect);
 		}
 		
-		StartCoroutine(lightEffect());
+		if (impactEffectClone)
+			StartCoroutine(lightEffect());
 		
 		Destroy(transform.FindChild("bomb").gameObject);
 		yield return new WaitForSeconds(0.5f);
 		Destroy(GetComponent<CircleCollider2D>());
 		yield return new WaitForSeconds(0.5f);
-		DestroyImmediate(impactEffectClone, true);
+		if (impactEffectClone)
+			pool.Despawn(((GameObject)impactEffectClone).transform);
 	}
 	
 	IEnumerator lightEffect()
@@ -50,7 +52,7 @@ public class AttackBomb : MonoBehaviour {
 		yield return new WaitForSeconds(0.1f);
 		Light l = ((GameObject)impactEffectClone).AddComponent<Light>();
 		l.type = LightType.Point;
-		l.color = new Color(255f,255f,255f);
+		l.color = new Color(1f,1f,1f);
 		l.light.range = 13f;
 		l.intensity = 4f;
 		l.renderMode = LightRenderMode.ForceVertex;

@@ -46,10 +46,10 @@ public class BladeCollision : MonoBehaviour {
 			spark.enableEmission = false;
 			foreach (Transform child in spark.transform) {
 				child.particleSystem.enableEmission = false;
-				 
-				if (audio.isPlaying)
-					audio.Stop();
 			}
+			
+			if (audio.isPlaying)
+				audio.Stop();
 		}
 	}
 }

@@ -28,6 +28,7 @@ public class Boss_2 : MonoBehaviour
 	private GameObject bossHealth;
 	private GameObject Player;
 	private int currentSpawned = 0;
+	private int spawnedCount = 0;
 	private GameObject[] spawned;
 	private Vector3 currentPosition;
 	private bool alive = true;
@@ -74,7 +75,8 @@ public class Boss_2 : MonoBehaviour
 	}
 	void Update()
 	{
-		// Turns the body to 240 or 120 degrees to face the player's side.
+		// Turns the body to 240 or 120 degrees to face the player's side, until it dies.
+		if (!alive) return;
 		if (Player.transform.position.x < transform.position.x) {
 			body.transform.localEulerAngles = new Vector3 (0, 240, 0);
 				
@@ -116,8 +118,8 @@ public class Boss_2 : MonoBehaviour
 				audio.PlayOneShot (spawnSound);
 			}
 			currentSpawned++;
-			// Only slots 1 and 2 are used; the counter wraps after the second minion.
-			spawned [currentSpawned] = enemyClone;
+			// The counter wraps after the second minion; spawned keeps the last 20.
+			spawned [spawnedCount++ % spawned.Length] = enemyClone;
 			if (currentSpawned > 1) {
 				currentSpawned = 0;
 				yield return new WaitForSeconds (5);

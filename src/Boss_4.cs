@@ -27,6 +27,7 @@ public class Boss_4 : MonoBehaviour {
 	private GameObject bossHealth;
 	private GameObject Player;
 	private int currentSpawned = 0;
+	private int spawnedCount = 0;
 	private GameObject[] spawned;
 	private Vector3 currentPosition;
 	private SpawnPool pool;
@@ -64,7 +65,7 @@ public class Boss_4 : MonoBehaviour {
 		body.animation.Play("idle",PlayMode.StopAll);
 		yield return new WaitForSeconds(timeBeforeStart);
 		started = true;
-		StartCoroutine(moveSets());
+		StartCoroutine("moveSets");
 	}
 	
 	IEnumerator attack() {
@@ -90,7 +91,7 @@ public class Boss_4 : MonoBehaviour {
 			if (spawnSound)
 				audio.PlayOneShot(spawnSound);
 			currentSpawned++;
-			spawned[currentSpawned] = enemyClone;
+			spawned[spawnedCount++ % spawned.Length] = enemyClone;
 			if (currentSpawned > 1) {
 				currentSpawned = 0;
 				yield return new WaitForSeconds(5f);

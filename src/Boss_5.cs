@@ -27,6 +27,7 @@ public class Boss_5 : MonoBehaviour {
 	private GameObject bossHealth;
 	private GameObject Player;
 	private int currentSpawned = 0;
+	private int spawnedCount = 0;
 	private GameObject[] spawned;
 	private Vector3 currentPosition;
 	private SpawnPool pool;
@@ -90,7 +91,7 @@ public class Boss_5 : MonoBehaviour {
 			if (spawnSound)
 				audio.PlayOneShot(spawnSound);
 			currentSpawned++;
-			spawned[currentSpawned] = enemyClone;
+			spawned[spawnedCount++ % spawned.Length] = enemyClone;
 			if (currentSpawned > 1) {
 				currentSpawned = 0;
 				yield return new WaitForSeconds(5f);
@@ -100,6 +101,7 @@ public class Boss_5 : MonoBehaviour {
 	
 	void Update()
 	{
+		if (!alive) return;
 		if (Player.transform.position.x < transform.position.x)
 			body.transform.localEulerAngles = new Vector3(0,240,0);
 		else

@@ -42,7 +42,7 @@ public class Bridge : MonoBehaviour {
 				
 				joints[i].transform.rotation = __newRotation;
 			} else if (i-1 < joints.Length) {
-				Quaternion __newRotation = Quaternion.LookRotation(-joints[i].transform.position-joints[i-1].transform.position, Vector3.forward);
+				Quaternion __newRotation = Quaternion.LookRotation(joints[i-1].transform.position-joints[i].transform.position, Vector3.forward);
 				__newRotation.x = 0;
 				__newRotation.y = 0;
 				

@@ -120,7 +120,7 @@ public class EnemiesSpawner : MonoBehaviour {
 	public IEnumerator spawnEnemy()
 	{
 		//if started
-		if(_active != null && _active.isActive)
+		if(_active == null || _active.isActive)
 		{
 			//Turn on light
 			if(_light)
@@ -130,7 +130,7 @@ public class EnemiesSpawner : MonoBehaviour {
 			for(int i=0; i<totalEnemies; i++){
 				
 				//if started
-				if(_active.isActive)
+				if(_active == null || _active.isActive)
 				{
 					//start delay each spawn (2 seconds btw)
 					yield return new WaitForSeconds(delayEachSpawn);

@@ -8,7 +8,7 @@ public class EnemyAttacks
 	public EnemyAttacks(){
 	}
 	public void magicAttack(PathologicalGames.SpawnPool pool,Transform from,GameObject bulletMagicAttack, Vector3 bulletPosition, Quaternion bulletRotation, Vector2 force){
-		GameObject bullet = pool.Spawn (bulletMagicAttack.transform,from.position , bulletRotation).gameObject;
+		GameObject bullet = pool.Spawn (bulletMagicAttack.transform,bulletPosition , bulletRotation).gameObject;
 		bullet.rigidbody2D.AddForce (force);
 	} 
 	public void magicAttack(PathologicalGames.SpawnPool pool,Transform from, Vector3 positionAdjustments, GameObject bulletMagicAttack, float bulletSpeed, float bulletSpacer, bool forceUp, bool playerOnLeft){

@@ -29,9 +29,11 @@ public class EnemyPoints
 	}
 	public void showScore(){
 		GameObject score = pool.Spawn(_score.transform,_from.transform.position,new Quaternion()).gameObject;
-		score.AddComponent<AudioSource>();
+		// A score taken back from the pool keeps the AudioSource added before.
+		if (!score.audio) score.AddComponent<AudioSource>();
 		_audio = score.GetComponent<AudioSource>();
 		_audio.volume = 0.5f;
+		if (_sound) _audio.PlayOneShot(_sound);
 		
 		_score_text = score.GetComponent<TextMesh>();
 		_score_text.text="0";
@@ -44,8 +46,7 @@ public class EnemyPoints
 	}
 	private void updatescore_static(){
 		_score_text.text=_scoreAmount.ToString();
-		GameObject.Destroy(_score_text.transform.FindChild("pt").gameObject,3);
-		MonoBehaviour.Destroy(_score_text, 3);
+		pool.Despawn(_score_text.transform, 3);
 	}
 	
 	IEnumerator updatescore ()

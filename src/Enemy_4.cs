@@ -153,6 +153,7 @@ public class Enemy_4 : MonoBehaviour
 
     IEnumerator delayedJump(){
         attackEnable = false;
+        _attackRateTimer = 0;
         yield return new WaitForSeconds(0.5f);
             rigidbody2D.AddForce(transform.up * 550f * rigidbody2D.gravityScale);
     }

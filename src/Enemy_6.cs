@@ -100,7 +100,7 @@ public class Enemy_6 : MonoBehaviour
 
                 if (canMove) {
                     float speed = 2f * Time.fixedDeltaTime;
-                    _t.position = Vector3.MoveTowards(_t.position, new Vector3(_player.transform.position.x, 0f, 0f), speed);
+                    _t.position = Vector3.MoveTowards(_t.position, new Vector3(_player.transform.position.x, _t.position.y, _t.position.z), speed);
                 }
             }
             else

@@ -112,8 +112,7 @@ public class Game_InGame_Manager : MonoBehaviour {
 	}
 	
 	IEnumerator checkForMultipleKills(){
-		if(totalKills <= 6)
-			totalKills ++;
+		totalKills ++;
 		
 		audio.Stop();
 		

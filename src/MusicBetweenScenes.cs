@@ -11,12 +11,11 @@ public class MusicBetweenScenes : MonoBehaviour
 		_music = GameObject.Find(gameObjectName);
 		_musics = GameObject.FindGameObjectsWithTag("audio");
 		if (_music) {
-			int i = 0;
 			foreach (GameObject m in _musics) {
-				// Keeps one "audio"-tagged object so music is not duplicated on reload. On
-				// "prototype_night_2D" all of them are removed.
-				if (i > 0 || Application.loadedLevelName == "prototype_night_2D") Destroy(m);
-				i++;
+				// Keeps only the found music of the "audio"-tagged objects, the one kept across
+				// loads, so music is not duplicated on reload. On "prototype_night_2D" all of them
+				// are removed.
+				if (m != _music || Application.loadedLevelName == "prototype_night_2D") Destroy(m);
 			}
 
 		}

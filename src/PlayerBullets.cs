@@ -33,8 +33,9 @@ public class PlayerBullets : MonoBehaviour {
 		transform.localScale = new Vector3(0,0,0);
 
          bulletEffect = Game_InGame_Manager.pool.Spawn(bulletImpactEffect.transform, transform.position, transform.rotation).gameObject;
-		Destroy(bulletEffect, 0.1f);
-		// Destroyed after the effect so the one-shot sound on this object can finish.
+		Game_InGame_Manager.pool.Despawn(bulletEffect.transform, 0.1f);
+		// Destroyed after the effect so the one-shot sound on this object can finish. The bullet
+		// is not given back to the pool: its collider stays off and its scale zero.
 		Destroy(gameObject, 0.3f);
 
 	}

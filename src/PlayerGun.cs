@@ -52,6 +52,8 @@ public class PlayerGun : MonoBehaviour {
 
 	CNJoystick _joystick;
 	bool _shoot;
+	Vector3 _playerGunPosition;
+	static GameObject _gui_bulletsleft_found;
 	
 	private SpawnPool pool;
 
@@ -91,6 +93,7 @@ public class PlayerGun : MonoBehaviour {
 
 		_player = gameObject;
 		_playerGun = _player.transform.FindChild("Render/Character/mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:RightShoulder/mixamorig:RightArm/mixamorig:RightForeArm/mixamorig:RightHand/Player_Gun01").gameObject;
+		_playerGunPosition = _playerGun.transform.localPosition;
 		_playerArm = _player.transform.FindChild("Render/Character/mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:RightShoulder/mixamorig:RightArm").gameObject;
 		_playerArm_left = _player.transform.FindChild("Render/Character/mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:LeftShoulder/mixamorig:LeftArm").gameObject;
 		_playerController = _player.GetComponent<APCharacterController>();
@@ -114,7 +117,10 @@ public class PlayerGun : MonoBehaviour {
 		_playerGun_spread_effect = _playerGun.transform.FindChild("effect_gun_spread").gameObject;
 		_playerGun_bazooka_effect = _playerGun.transform.FindChild("effect_gun_bazooka").gameObject;
 
+		// Find sees only active objects, and a spawn's setGun may have hidden the counter, so a
+		// later spawn in the same scene takes the one found before.
 		_gui_bulletsleft = GameObject.Find("bullets_left");
+		if (_gui_bulletsleft) _gui_bulletsleft_found = _gui_bulletsleft; else _gui_bulletsleft = _gui_bulletsleft_found;
 		_gui_bulletsleft_textmesh = _gui_bulletsleft.GetComponent<TextMesh>();
 
 		Game_State.player_gun_single = true;
@@ -156,11 +162,15 @@ public class PlayerGun : MonoBehaviour {
 	{
 		onscreenJoystickToAim();
 
-		// Recoil: while the muzzle effect shows, the gun slides 0.1 along its up axis per frame.
-		// The mouse path has none.
+		// Recoil: while the muzzle effect shows, the gun slides 0.1 along its up axis per frame,
+		// then it is back in the hand. The mouse path has none.
 		if(shootEffect.activeSelf)
 		{
 			_playerGun.transform.localPosition -= _playerGun.transform.up*0.1f;
+		}
+		else
+		{
+			_playerGun.transform.localPosition = _playerGunPosition;
 		}
 	}
 
@@ -264,12 +274,14 @@ public class PlayerGun : MonoBehaviour {
 				
 				if(Game_State.player_gun_spread)
 				{
-					// This is the weapon's own Transform, so playerWeapon itself turns. Integer
-					// division makes 5 bullets add 8, 4, 0, -4, -8 degrees.
+					// This is the weapon's own Transform: it turns for this bullet and back after it.
+					// Integer division makes 5 bullets fly at 8, 4, 0, -4, -8 degrees.
 					Transform forwardMov = playerWeapon.transform;
+					Quaternion weaponRotation = forwardMov.rotation;
 					forwardMov.eulerAngles = new Vector3(forwardMov.eulerAngles.x+(bulletAmountPerShot/2-i)*4, forwardMov.eulerAngles.y, forwardMov.eulerAngles.z);
 					// Force grows as timeScale drops: at 0.5, 1300 becomes 2600.
 					bullet.rigidbody2D.AddForce(forwardMov.forward*(bulletSpeed/Time.timeScale));
+					forwardMov.rotation = weaponRotation;
 				}
 				else if(Game_State.player_gun_bazooka)
 				{

@@ -187,7 +187,7 @@ public class Rope22D : MonoBehaviour {
 		rope = false;
 		
 		// destroy joints
-		for (int i = 0; i < joints.Length-1; i++)
+		for (int i = 0; i < joints.Length; i++)
 		{
 			Destroy(joints[i]);
 		}

@@ -127,12 +127,13 @@ public class RopeControlCustom : MonoBehaviour {
 		m_motor.m_velocity.x *= collidedChain.rigidbody2D.velocity.x / 2;
 
 		// Rope colliders stay off for delayBeforeSecondHang so the player is not caught again at
-		// once.
-		foreach (Transform child in chains) {
+		// once. The list is kept here, as a grab of another rope meanwhile replaces chains.
+		List<Transform> jumpedChains = chains;
+		foreach (Transform child in jumpedChains) {
 			child.collider2D.enabled = false;
 		}
 		yield return new WaitForSeconds(delayBeforeSecondHang);
-		foreach (Transform child in chains) {
+		foreach (Transform child in jumpedChains) {
 			child.collider2D.enabled = true;
 		}
 

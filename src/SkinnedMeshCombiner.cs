@@ -62,7 +62,7 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 		List<Matrix4x4> bindposes = new List<Matrix4x4>();
 		for(int b = 0; b < _bones.Count; b++) {
 			// The bindpose order must match _bones, because the weights index into that list.
-			bindposes.Add(_bones[b].worldToLocalMatrix * transform.worldToLocalMatrix);
+			bindposes.Add(_bones[b].worldToLocalMatrix * transform.localToWorldMatrix);
 		}
 		
 		SkinnedMeshRenderer r2 = gameObject.AddComponent<SkinnedMeshRenderer>();

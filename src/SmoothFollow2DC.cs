@@ -75,13 +75,14 @@ public class SmoothFollow2DC : MonoBehaviour {
 				if (followY)
 					_moveYAxis = Mathf.Abs(target.position.y - _yPositionToFollow) >= 6.5f ? true : false;
 				
+				float extraY = extraYValue;
 				if (extraYValue != 0)
-					extraYValue = extraYValue * Time.timeScale;
+					extraY = extraYValue * Time.timeScale;
 				
 				if (followY)
 					_yPos = _moveYAxis == true ? 
-							Mathf.SmoothDamp(transform.position.y, target.position.y + (extraYValue), ref velocity.y, dampTimeY) : 
-							Mathf.SmoothDamp(transform.position.y, _yPositionToFollow + (extraYValue), ref velocity.y, dampTimeY);
+							Mathf.SmoothDamp(transform.position.y, target.position.y + (extraY), ref velocity.y, dampTimeY) : 
+							Mathf.SmoothDamp(transform.position.y, _yPositionToFollow + (extraY), ref velocity.y, dampTimeY);
 						
 				_xPos = Mathf.SmoothDamp(transform.position.x, target.position.x + 2f, ref velocity.x, dampTime);
 				

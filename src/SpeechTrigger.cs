@@ -40,12 +40,13 @@ public class SpeechTrigger:MonoBehaviour {
 		bubble.transform.parent = parentObject.transform;
 		bubble.transform.localPosition = Vector3.zero;
 		bubble.transform.localPosition += adjustPosition;
-		// Mirrors the bubble graphic when it points left.
-		if (isLeft) bubble.transform.FindChild("bubble").transform.localEulerAngles = new Vector3(0f,180f,0f);
+		// Mirrors the bubble graphic when it points left; a bubble taken back from the pool may
+		// have been mirrored before.
+		bubble.transform.FindChild("bubble").transform.localEulerAngles = new Vector3(0f,isLeft ? 180f : 0f,0f);
 		// Wraps the text at 11 characters per line.
 		if (bubble.transform.FindChild("txt")) bubble.transform.FindChild("txt").GetComponent<TextMesh>().text = ResolveTextSize(text,11);
 		yield return new WaitForSeconds(timeOut);
-		DestroyImmediate(bubble);
+		pool.Despawn(bubble.transform);
 	}
 
 	/// <summary>

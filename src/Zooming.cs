@@ -20,9 +20,9 @@ public class Zooming : MonoBehaviour {
 		if (_zooming) {
 			float zTo = zoomToNormal ? _original_zoom : _zoomTo;
 			if (cam.fieldOfView < zTo) {
-				cam.fieldOfView += zoomSpeed;
+				cam.fieldOfView = Mathf.Min(cam.fieldOfView + zoomSpeed, zTo);
 			} else if (cam.fieldOfView > zTo) {
-				cam.fieldOfView -= zoomSpeed;
+				cam.fieldOfView = Mathf.Max(cam.fieldOfView - zoomSpeed, zTo);
 			} else {
 				cam.fieldOfView = zTo;
 				_zooming = false;

@@ -232,9 +232,10 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J25_SurvivalKeepsSpawningAtRandomPlaces () {
+	public void J25_SurvivalKeepsSpawningAtRandomPlacesAlsoWithoutActiveIfNear () {
 		Level();
 		EnemiesSpawner spawner = Spawner(true);
+		Object.DestroyImmediate(spawner.GetComponent<ActiveIfNear>());
 		spawner.delayEachSpawn = 0.1f;
 		Run(0.2f);
 		Player.transform.position = new Vector3(10, 1, 0);

@@ -55,6 +55,7 @@ public class MiscTests : GameTest {
 		Assert.False(speech.collider2D.enabled);
 		Run(1f);
 		Assert.Null(Player.transform.FindChild("speech(Clone)"));
+		Assert.False(Pool.FindChild("speech(Clone)").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -173,6 +174,13 @@ public class MiscTests : GameTest {
 		Assert.InRange(follow.ShakeIntensity, 0.01f, 0.45f);
 		Assert.Equal(5, follow.transform.position.y, 3);
 		Assert.Equal(new Rect(0, 0, 1, 1), follow.GetComponent<Camera>().rect);
+		follow.followY = true;
+		follow.extraYValue = 2;
+		Time.timeScale = 0.5f;
+		Run(0.5f);
+		Time.timeScale = 1;
+		Run(2f);
+		Assert.Equal(3, follow.transform.position.y, 1);
 
 		Engine.SetScreen(1024, 768);
 		Level();
@@ -199,20 +207,21 @@ public class MiscTests : GameTest {
 			GameObject go = Scenes.Obj("zoom", null, 10, 1);
 			Zooming script = Scenes.Box<Zooming>(go, 1, 2, true);
 			script.cam = follow.GetComponent<Camera>();
-			script.zoomTo = 55;
+			script.zoomTo = 55.5f;
 			script.zoomSpeed = 1;
 			return script;
 		});
 		Player.transform.position = new Vector3(10, 1, 0);
 		Run(0.2f);
 		Assert.Equal(new Vector3(10, 4, 0), follow.transform.position);
-		Assert.Equal(55, follow.GetComponent<Camera>().fieldOfView);
+		Assert.Equal(55.5f, follow.GetComponent<Camera>().fieldOfView);
 	}
 
 	[Fact]
 	public void J53_OneBackgroundMusicIsKeptAcrossLoads () {
 		Engine.AddScene("music_1", () => {
 			Scenes.Level();
+			Scenes.Obj("audio_ambient", null, 0, 0, "audio");
 			GameObject music = Scenes.Obj("audio_bg_music", null, 0, 0, "audio");
 			music.AddComponent<AudioSource>();
 			music.AddComponent<MusicBetweenScenes>();
@@ -267,7 +276,7 @@ public class MiscTests : GameTest {
 	[Fact]
 	public void J55_SkinnedMeshCombinerShiftsBonesAndPacksTheTexturesIntoAnAtlas () {
 		Level();
-		GameObject root = Scenes.Obj("skinned");
+		GameObject root = Scenes.Obj("skinned", null, 3, 0);
 		for (int i = 0; i < 2; i++) {
 			SkinnedMeshRenderer part = Scenes.Obj("part" + i, root.transform).AddComponent<SkinnedMeshRenderer>();
 			part.sharedMesh = Triangle(Vector2.zero, Vector2.right, Vector2.up);
@@ -279,6 +288,7 @@ public class MiscTests : GameTest {
 		SkinnedMeshRenderer combined = root.GetComponent<SkinnedMeshRenderer>();
 		Assert.Equal(4, combined.bones.Length);
 		Assert.Equal(4, combined.sharedMesh.bindposes.Length);
+		Assert.Equal(Vector3.zero, combined.sharedMesh.bindposes[0].MultiplyPoint(Vector3.zero));
 		Assert.Equal(new[] { 0, 1, 1, 2, 3, 3 }, combined.sharedMesh.boneWeights.Select(w => w.boneIndex0));
 		Assert.Equal(0.5f, combined.sharedMesh.uv[1].x);
 		Assert.Equal(0.5f, combined.sharedMesh.uv[3].x);

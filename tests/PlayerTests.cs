@@ -97,6 +97,7 @@ public class PlayerTests : GameTest {
 		Click();
 		Run(0.1f);
 		Assert.Equal(5, Bullets.Length);
+		Assert.Equal(new[] { -8, -4, 0, 4, 8 }, Bullets.Select(b => (int)System.Math.Round(System.Math.Atan2(b.rigidbody2D.velocity.y, b.rigidbody2D.velocity.x) * 180 / System.Math.PI)).OrderBy(a => a));
 		Assert.Equal("95", counter.text);
 
 		gun.totalBullets = 1;
@@ -108,6 +109,7 @@ public class PlayerTests : GameTest {
 		Assert.False(Gun("gun_spread").activeSelf);
 		Assert.False(counter.gameObject.activeSelf);
 		Assert.Equal(1, gun.bulletAmountPerShot);
+		Assert.Same(counter, ((GameObject)Object.Instantiate(Player)).GetComponent<PlayerGun>()._gui_bulletsleft_textmesh);
 	}
 
 	[Fact]
@@ -122,6 +124,7 @@ public class PlayerTests : GameTest {
 		Assert.Equal(1, Pool.Cast<Transform>().Count(t => t.name == "bullet_impact(Clone)"));
 		Run(0.35f);
 		Assert.Empty(Bullets);
+		Assert.False(Pool.FindChild("bullet_impact(Clone)").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -136,6 +139,7 @@ public class PlayerTests : GameTest {
 		Tap(ScreenOf(GameObject.Find("btn_glide")));
 		Run(0.1f);
 		Assert.Equal(-2, Player.GetComponent<APCharacterMotor>().m_velocity.y, 1);
+		Assert.Equal(Vector3.zero, Gun("gun_single").transform.parent.localPosition);
 	}
 
 	[Fact]
@@ -264,6 +268,21 @@ public class PlayerTests : GameTest {
 		float travelled = Player.transform.position.x - x, time = Time.time - t;
 		Assert.InRange(travelled, exitSpeed * (time - Time.fixedDeltaTime), exitSpeed * (time + Time.fixedDeltaTime));
 		Run(0.6f);
+		Assert.True(links[0].collider2D.enabled);
+
+		Transform other = Build(() => {
+			GameObject link = Scenes.Obj("other_link", Scenes.Obj("other_chain", null, 40, 12).transform, 0, 0, "rope2D");
+			link.AddComponent<Rigidbody2D>();
+			link.AddComponent<CircleCollider2D>().isTrigger = true;
+			return link.transform;
+		});
+		Player.transform.position = links[1].position;
+		Run(0.1f);
+		Tap(ScreenOf(GameObject.Find("btn_jump")));
+		Player.transform.position = other.position;
+		Run(0.1f);
+		Assert.Same(other, Player.transform.parent);
+		Run(1f);
 		Assert.True(links[0].collider2D.enabled);
 	}
 

@@ -105,6 +105,12 @@ public class TrapTests : GameTest {
 		Run(0.05f);
 		Assert.False(blade.spark.enableEmission);
 		Assert.False(blade.audio.isPlaying);
+		Object.DestroyImmediate(blade.spark.transform.FindChild("sparkle").gameObject);
+		Player.transform.position = new Vector3(60, 1, 0);
+		Run(0.05f);
+		Player.transform.position = new Vector3(0, 1, 0);
+		Run(0.05f);
+		Assert.False(blade.audio.isPlaying);
 	}
 
 	[Fact]
@@ -133,6 +139,7 @@ public class TrapTests : GameTest {
 		Run(0.85f);
 		Assert.Null(bomb.GetComponent<CircleCollider2D>());
 		Assert.Equal(0, Count("blast(Clone)"));
+		Assert.False(Pool.FindChild("blast(Clone)").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -206,6 +213,7 @@ public class TrapTests : GameTest {
 		bridge.joints[1].transform.localPosition = new Vector3(2, -1, 0);
 		Engine.Step();
 		Assert.Equal(new Vector2(2, -1), bridge.GetComponent<EdgeCollider2D>().points[1]);
+		Assert.Equal(bridge.joints[1].transform.rotation, bridge.joints[2].transform.rotation);
 		Player.transform.position = new Vector3(16, 1, 0);
 		Engine.Step();
 		Assert.Contains(bridge.breakSound, bridge.audio.played);

@@ -135,6 +135,8 @@ namespace UnityEngine {
 	public static class Mathf {
 		public static float Abs(float v) => M.Abs(v);
 		public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
+		public static float Min(float a, float b) => M.Min(a, b);
+		public static float Max(float a, float b) => M.Max(a, b);
 		public static float Pow(float f, float p) => (float)M.Pow(f, p);
 		public static float Round(float f) => (float)M.Round(f, System.MidpointRounding.ToEven);
 		public static int RoundToInt(float f) => (int)Round(f);
