@@ -26,7 +26,7 @@ public class AttackBomb : MonoBehaviour {
 		
 		if (impactEffect)
 		{
-			impactEffectClone =(GameObject)pool.Spawn(impactEffect.transform, new Vector3(transform.position.x, transform.position.y, -1f), Quaternion.identity).gameObject;	
+			impactEffectClone = pool.Spawn(impactEffect.transform, new Vector3(transform.position.x, transform.position.y, -1f), Quaternion.identity).gameObject;	
 			GetComponent<CircleCollider2D>().radius = 1f;
 			rigidbody2D.velocity = new Vector2 (0,0);
 		}

@@ -17,7 +17,7 @@ public class BossTrigger : MonoBehaviour {
 	void Awake() {
 		// boss_health must be active in the scene at Awake, since GameObject.Find skips inactive
 		// objects.
-		bossHealth = GameObject.Find("boss_health") as GameObject;
+		bossHealth = GameObject.Find("boss_health");
 	}
 
 	// Use this for initialization

@@ -215,7 +215,7 @@ public class Boss_5 : MonoBehaviour {
 	{
 		if (col.gameObject.tag == "player_bullet" && started && alive) {
 			_hitCount += _playergun.bulletDamage;
-			currentHealth = (float)(health - _hitCount) / (float)health;
+			currentHealth = (health - _hitCount) / health;
 			if (currentHealth < 0.0f)
 				currentHealth = 0.0f;
 			

@@ -26,7 +26,7 @@ public class EnemyBlood : MonoBehaviour
 				if(randomTimeAfterLimit){
 					StartCoroutine(showBloodPointRandom());
 				}else{
-					((SpriteRenderer)gameObject.GetComponent<SpriteRenderer>()).enabled = false;
+					gameObject.GetComponent<SpriteRenderer>().enabled = false;
 					showBloodPoint();
 				}
 				return;
@@ -40,7 +40,7 @@ public class EnemyBlood : MonoBehaviour
 	{
 		if (!hasScored) {
 			addScorePoint ();
-			audio.PlayOneShot (((AudioSource)GetComponent<AudioSource> ()).audio.clip);
+			audio.PlayOneShot (GetComponent<AudioSource> ().audio.clip);
 			hasPlayed = true;
 		}
 		
@@ -49,7 +49,7 @@ public class EnemyBlood : MonoBehaviour
 	
 	IEnumerator showBloodPointRandom(){
 		yield return new WaitForSeconds(UnityEngine.Random.Range(0,2f));
-		((SpriteRenderer)gameObject.GetComponent<SpriteRenderer>()).enabled = false;
+		gameObject.GetComponent<SpriteRenderer>().enabled = false;
 		showBloodPoint();
 	}
 	

@@ -59,7 +59,7 @@ public class Enemy_2 : MonoBehaviour
 	{
 		pool = PathologicalGames.PoolManager.Pools ["main"];
 		enemy_body = transform.FindChild ("enemy_body");
-		enemy_body_animation = ((Animation)enemy_body.GetComponent<Animation> ());
+		enemy_body_animation = enemy_body.GetComponent<Animation> ();
 		enemy_body_animation [anim_die].wrapMode = WrapMode.ClampForever;
 		rigidbody2D.fixedAngle = true;
         gameObject.AddComponent<AudioSource>();

@@ -48,7 +48,7 @@ public class Enemy_3 : MonoBehaviour
 	{
 		pool = PathologicalGames.PoolManager.Pools ["main"];
 		enemy_body = transform.FindChild ("enemy_body");
-		enemy_body_animation = ((Animation)enemy_body.GetComponent<Animation> ());
+		enemy_body_animation = enemy_body.GetComponent<Animation> ();
 		enemy_body_animation ["dying"].wrapMode = WrapMode.ClampForever;
 		attacks = new EnemyAttacks ();
 		enemy_body_animation.Play("idle");

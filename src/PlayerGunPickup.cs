@@ -30,7 +30,7 @@ public class PlayerGunPickup : MonoBehaviour {
 	void OnTriggerEnter2D(Collider2D col){
 		if((col.gameObject.tag == "Player") && !_done){
 
-			if(((AudioClip)soundEffect)){
+			if(soundEffect){
 				audio.PlayOneShot(soundEffect);
 			}
 			// Set first so that further trigger contacts during the two-second fly-away cannot

@@ -139,7 +139,7 @@ public class PlayerStats : MonoBehaviour {
 					if(heartDeduct != null){
 						_camera.SendMessage("DoShakeBig");
 						Handheld.Vibrate();
-						if(((AudioClip)heartDeduct)){
+						if(heartDeduct){
 							audio.PlayOneShot(heartDeduct);
 						}
 						// The hit grants 1.5 s of invulnerability, which disableGodMode ends.
@@ -166,9 +166,9 @@ public class PlayerStats : MonoBehaviour {
 			// Restores the highest-index inactive heart first, which is the reverse of the order
 			// loseHeart uses.
 			for(int i=player_hearts.Length-1; i>=0; i--){
-				if(((GameObject)player_hearts[i]) && !player_hearts[i].activeSelf){
+				if(player_hearts[i] && !player_hearts[i].activeSelf){
 					player_hearts[i].SetActive(true);
-					if(((AudioClip)heartAdd)){
+					if(heartAdd){
 						audio.PlayOneShot(heartAdd);
 					}
 					return;

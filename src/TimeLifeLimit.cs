@@ -16,7 +16,7 @@ public class TimeLifeLimit : MonoBehaviour {
 	
 	IEnumerator lifeLimit () {
 		// With randomTimeAfterLimit, 0 to 2 seconds are added, e.g. a limit of 3 gives 3 to 5.
-		yield return new WaitForSeconds((randomTimeAfterLimit) ? TimeLimit + (float)Random.Range(0f, 2f) : TimeLimit);
+		yield return new WaitForSeconds((randomTimeAfterLimit) ? TimeLimit + Random.Range(0f, 2f) : TimeLimit);
 		
 		Destroy(gameObject);
 	}
