@@ -13,7 +13,7 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 		
 		int n = 0;
 		foreach(SkinnedMeshRenderer r in smr) n += r.sharedMesh.subMeshCount;
-		int[] vertexOffsets = new int[n];
+		int[] vertexCounts = new int[n];
 		
 		int boneOffset = 0;
 		for(int i=0; i < smr.Length; i++) {
@@ -50,7 +50,7 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 			
 			// Per-renderer vertex counts let the UV pass tell which renderer each merged vertex
 			// came from.
-			vertexOffsets[i] = tCom.mesh.vertexCount;
+			vertexCounts[i] = tCom.mesh.vertexCount;
 			
 			tCom.transform = tSMR.transform.localToWorldMatrix;
 
@@ -74,27 +74,27 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 		// PackTextures resizes the atlas as needed and returns one rect per texture in list order.
 		Rect[] uvs = skinnedMeshAtlas.PackTextures(_textures.ToArray(), 0);
 		
-		Vector2[] atlasUVs = r2.sharedMesh.uv;
-		Vector2[] oldUVs = new Vector2[atlasUVs.Length];
+		Vector2[] oldUVs = r2.sharedMesh.uv;
+		Vector2[] atlasUVs = new Vector2[oldUVs.Length];
 		
 		int q = 0;
 		int _vertexOffset = 0;
 		// Each UV is remapped into its source renderer's atlas rect. This assumes every renderer
 		// added a texture, so rect q matches renderer q.
-		for(int v = 0; v < oldUVs.Length; v++) {
-			if(v >= vertexOffsets[q] + _vertexOffset) {
-				_vertexOffset += vertexOffsets[q];
+		for(int v = 0; v < atlasUVs.Length; v++) {
+			if(v >= vertexCounts[q] + _vertexOffset) {
+				_vertexOffset += vertexCounts[q];
 				q++;
 			}
 			
-			oldUVs[v].x = Mathf.Lerp(uvs[q].xMin, uvs[q].xMax, atlasUVs[v].x);
-			oldUVs[v].y = Mathf.Lerp(uvs[q].yMin, uvs[q].yMax, atlasUVs[v].y);
+			atlasUVs[v].x = Mathf.Lerp(uvs[q].xMin, uvs[q].xMax, oldUVs[v].x);
+			atlasUVs[v].y = Mathf.Lerp(uvs[q].yMin, uvs[q].yMax, oldUVs[v].y);
 		}
 		
 		Material skinnedMeshMaterial = new Material(Shader.Find("Mobile/Diffuse"));
 		skinnedMeshMaterial.mainTexture = skinnedMeshAtlas;
 		
-		r2.sharedMesh.uv = oldUVs;
+		r2.sharedMesh.uv = atlasUVs;
 		r2.sharedMaterial = skinnedMeshMaterial;
 		
 		
