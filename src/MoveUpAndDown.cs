@@ -7,8 +7,8 @@ public class MoveUpAndDown : MonoBehaviour {
 	
 	private float _speed;
 	private bool allowed;
-	private bool movingUp = true;
-	private bool movingDown;
+	private bool movingDown = true;
+	private bool movingUp;
 	
 	private float _distanceToPlayer;
 	private GameObject _player;
@@ -32,19 +32,19 @@ public class MoveUpAndDown : MonoBehaviour {
 			// The step scales with timeScale, as in MoveLeftAndRight.
 			_speed = Time.timeScale != 1 ? speed * Time.timeScale : speed;
 			
-			// movingUp lowers y and movingDown raises it. The turn points are origin y minus and
-			// plus distance; with distance 0 the flags just flip and it stays put.
-			if (movingUp) {
+			// It starts moving down. The turn points are origin y minus and plus distance; with
+			// distance 0 the flags just flip and it stays put.
+			if (movingDown) {
 				if (Maths.Round(transform.position.y, 1) <= Maths.Round(originPos.y - distance, 1)) {
-					movingUp = false;
-					movingDown = true;
+					movingDown = false;
+					movingUp = true;
 				} else {
 					transform.position = new Vector3(transform.position.x, transform.position.y - _speed, transform.position.z);
 				}
-			} else if (movingDown) {
+			} else if (movingUp) {
 				if (Maths.Round(transform.position.y, 1) >= Maths.Round(originPos.y + distance, 1)) {
-					movingUp = true;
-					movingDown = false;
+					movingDown = true;
+					movingUp = false;
 				} else {
 					transform.position = new Vector3(transform.position.x, transform.position.y + _speed, transform.position.z);
 				}
