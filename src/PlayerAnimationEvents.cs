@@ -49,12 +49,12 @@ public class PlayerAnimationEvents : MonoBehaviour {
 			{
 				audio.PlayOneShot(audio_jump);
 				audio_jump_allowed = false;
-				StartCoroutine(destroyBulletImpactEffect());
+				StartCoroutine(allowJumpAudioAgain());
 			}		
 		}
 	}
 
-	IEnumerator destroyBulletImpactEffect()
+	IEnumerator allowJumpAudioAgain()
 	{
 		yield return new WaitForSeconds(0.1f);
 		audio_jump_allowed = true;
