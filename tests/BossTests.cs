@@ -71,7 +71,7 @@ public class BossTests : GameTest {
 	}
 
 	[Fact]
-	public void J27_TheBossTriggerZoomsStopsTheCameraRaisesTheWallsAndStartsTheBoss () {
+	public void TheBossTriggerZoomsStopsTheCameraRaisesTheWallsAndStartsTheBoss () {
 		Level();
 		Boss_1 boss = Boss<Boss_1>();
 		Run(0.1f);
@@ -92,7 +92,7 @@ public class BossTests : GameTest {
 	}
 
 	[Fact]
-	public void J28_Boss1AttacksLaunchesMinionsAndDies () {
+	public void Boss1AttacksLaunchesMinionsAndDies () {
 		Level();
 		Boss_1 boss = Boss<Boss_1>();
 		Enter();
@@ -106,7 +106,7 @@ public class BossTests : GameTest {
 	}
 
 	[Fact]
-	public void J29_Boss2DropsInMovesBackAlongItsPathAndLaunchesMinions () {
+	public void Boss2DropsInMovesBackAlongItsPathAndLaunchesMinions () {
 		Level();
 		Boss_2 boss = Boss<Boss_2>();
 		Enter();
@@ -122,7 +122,7 @@ public class BossTests : GameTest {
 	}
 
 	[Fact]
-	public void J30_Boss3MovesAlongItsWorldPath () {
+	public void Boss3MovesAlongItsWorldPath () {
 		Level();
 		Boss_3 boss = Boss<Boss_3>();
 		Enter();
@@ -133,7 +133,7 @@ public class BossTests : GameTest {
 	}
 
 	[Fact]
-	public void J31_Boss4RisesIntoPlaceThenRunsAlongItsPath () {
+	public void Boss4RisesIntoPlaceThenRunsAlongItsPath () {
 		Level();
 		Boss_4 boss = Boss<Boss_4>();
 		Enter();
@@ -148,7 +148,7 @@ public class BossTests : GameTest {
 	}
 
 	[Fact]
-	public void J32_Boss5RisesIntoPlaceThenMovesAlongItsPath () {
+	public void Boss5RisesIntoPlaceThenMovesAlongItsPath () {
 		Level();
 		Boss_5 boss = Boss<Boss_5>();
 		Enter();

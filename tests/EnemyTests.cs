@@ -25,7 +25,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J17_Enemy1WalksAndDiesFromBulletsThatAddUp () {
+	public void Enemy1WalksAndDiesFromBulletsThatAddUp () {
 		Level();
 		GameObject enemy = GameObject.Find("enemy_1");
 		enemy.GetComponent<Enemy_1>().attackEnable = true;
@@ -42,7 +42,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J17_AStompKillsTheEnemyAndBouncesThePlayer () {
+	public void AStompKillsTheEnemyAndBouncesThePlayer () {
 		Level();
 		GameObject enemy = GameObject.Find("enemy_1");
 		Run(0.1f);
@@ -60,7 +60,7 @@ public class EnemyTests : GameTest {
 	[InlineData(typeof(Enemy_5), 2, 50)]
 	[InlineData(typeof(Enemy_6), 2, 50)]
 	[InlineData(typeof(Enemy_7), 4, 70)]
-	public void J18_J23_EnemiesDieFromBulletsAsEnemy1Does (System.Type kind, int hits, int score) {
+	public void EnemiesDieFromBulletsAsEnemy1Does (System.Type kind, int hits, int score) {
 		Level();
 		MonoBehaviour enemy = (MonoBehaviour)typeof(EnemyTests).GetMethod("Enemy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
 			.MakeGenericMethod(kind).Invoke(null, new object[] { 60f, 1.05f });
@@ -74,7 +74,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J18_Enemy2JumpsTowardThePlayerAndFollowsAtMost3 () {
+	public void Enemy2JumpsTowardThePlayerAndFollowsAtMost3 () {
 		Level();
 		Enemy_2 enemy = Enemy<Enemy_2>(10);
 		Run(0.05f);
@@ -84,7 +84,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J18_AnEnemy2FromBehindAppearsOnceThePlayerIsAheadAndGoesWhenFar () {
+	public void AnEnemy2FromBehindAppearsOnceThePlayerIsAheadAndGoesWhenFar () {
 		Level();
 		Enemy_2 enemy = Enemy<Enemy_2>(-10);
 		enemy.runFromBack = true;
@@ -101,7 +101,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J19_Enemy3CastsAProjectileAboveItselfTowardThePlayer () {
+	public void Enemy3CastsAProjectileAboveItselfTowardThePlayer () {
 		Level();
 		Run(2.1f);
 		Assert.Empty(Spawned("magic"));
@@ -112,7 +112,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J20_Enemy4FacesThePlayerAndJumpsInPlace () {
+	public void Enemy4FacesThePlayerAndJumpsInPlace () {
 		Level();
 		Enemy_4 enemy = Enemy<Enemy_4>(10);
 		Run(0.1f);
@@ -123,7 +123,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J21_Enemy5FliesBesideAndAboveThePlayerAndCasts () {
+	public void Enemy5FliesBesideAndAboveThePlayerAndCasts () {
 		Level();
 		Enemy_5 enemy = Enemy<Enemy_5>(10);
 		Run(1f);
@@ -134,7 +134,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J22_Enemy6WalksTowardThePlayerAndThrows () {
+	public void Enemy6WalksTowardThePlayerAndThrows () {
 		Level();
 		Enemy_6 enemy = Enemy<Enemy_6>(10);
 		Run(1f);
@@ -144,7 +144,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J23_Enemy7ThrowsAtThePlayer () {
+	public void Enemy7ThrowsAtThePlayer () {
 		Level();
 		Enemy_7 enemy = Enemy<Enemy_7>(10, 6);
 		enemy.canMove = false;
@@ -155,7 +155,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J24_BloodHidesScoresItsPointSoundsOnceAndGoes () {
+	public void BloodHidesScoresItsPointSoundsOnceAndGoes () {
 		Level();
 		GameObject point = Scenes.Prefab("blood_point");
 		EnemyBlood blood = Build(() => {
@@ -179,7 +179,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J24_GenerateBloodSpawnsHalfItsDropsOnce () {
+	public void GenerateBloodSpawnsHalfItsDropsOnce () {
 		Level();
 		GameObject drop = Scenes.Prefab("drop");
 		drop.AddComponent<Rigidbody2D>();
@@ -208,7 +208,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J25_ThePlayerStartsTheSpawnerWhichSpawnsItsEnemiesUnderItsSpotlight () {
+	public void ThePlayerStartsTheSpawnerWhichSpawnsItsEnemiesUnderItsSpotlight () {
 		Level();
 		EnemiesSpawner spawner = Spawner(false);
 		spawner.useMoveToPlacePlatforms = true;
@@ -232,7 +232,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J25_SurvivalKeepsSpawningAtRandomPlacesAlsoWithoutActiveIfNear () {
+	public void SurvivalKeepsSpawningAtRandomPlacesAlsoWithoutActiveIfNear () {
 		Level();
 		EnemiesSpawner spawner = Spawner(true);
 		Object.DestroyImmediate(spawner.GetComponent<ActiveIfNear>());
@@ -246,7 +246,7 @@ public class EnemyTests : GameTest {
 	}
 
 	[Fact]
-	public void J26_ActiveIfNearWakesChildrenAndScriptsNearThePlayerOnly () {
+	public void ActiveIfNearWakesChildrenAndScriptsNearThePlayerOnly () {
 		Level();
 		ActiveIfNear near = Build(() => {
 			GameObject go = Scenes.Obj("sleeper", null, 50, 5);

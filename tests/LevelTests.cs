@@ -6,7 +6,7 @@ public class LevelTests : GameTest {
 	static string Text (string name) => GameObject.Find(name).GetComponent<TextMesh>().text;
 
 	[Fact]
-	public void J1_PreloaderNamesTheLevelShowsProgressAndLoadsIt () {
+	public void PreloaderNamesTheLevelShowsProgressAndLoadsIt () {
 		Engine.LoadLevel("preloader");
 		Engine.Step();
 		Assert.Equal("Jungle", Text("LevelName"));
@@ -18,7 +18,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J1_SurvivalAndLevelsNotInTheBuildGoToTheMenuThroughAutoFade () {
+	public void SurvivalAndLevelsNotInTheBuildGoToTheMenuThroughAutoFade () {
 		Game_State.current_level = Game_Data.data_level_survival;
 		Engine.LoadLevel("preloader");
 		Engine.Step();
@@ -34,7 +34,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J1_LevelFourIsSnowAndForcesTheSlide () {
+	public void LevelFourIsSnowAndForcesTheSlide () {
 		Game_State.current_level = 4;
 		Engine.LoadLevel("preloader");
 		Engine.Step();
@@ -43,7 +43,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J2_LevelStartShowsGoThenHidesItAndReadsTheLevelFromTheSceneName () {
+	public void LevelStartShowsGoThenHidesItAndReadsTheLevelFromTheSceneName () {
 		Game_State.current_level = 3;
 		PlayerPrefs.SetInt("data_level_02", 1);
 		Level();
@@ -57,7 +57,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J3_KillsCountScoreGiveHeartsBackAndMultiKillsSound () {
+	public void KillsCountScoreGiveHeartsBackAndMultiKillsSound () {
 		Level();
 		Game_InGame_Manager manager = GameObject.Find("_stage_scripts").GetComponent<Game_InGame_Manager>();
 		manager.scoreToHeart = 100;
@@ -77,7 +77,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J4_ProgressUnlocksTheNextLevelAndLastsToTheNextStart () {
+	public void ProgressUnlocksTheNextLevelAndLastsToTheNextStart () {
 		Level();
 		Game_Data.setLevelCompleteAndNextLevelAvailable(2);
 		Assert.Equal(1, Game_Data.data_level_03);
@@ -100,7 +100,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J5_SwipesMoveTheCarouselWithinItsLevelsAndTurnOnTheCurrentCollider () {
+	public void SwipesMoveTheCarouselWithinItsLevelsAndTurnOnTheCurrentCollider () {
 		Level();
 		GameObject[] levels = Enumerable.Range(0, 3).Select(i => {
 			GameObject level = Scenes.Obj("stage" + i);
@@ -129,7 +129,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J12_FallingBelowTheCameraReloadsLevelOne () {
+	public void FallingBelowTheCameraReloadsLevelOne () {
 		Level();
 		GameObject first = Player;
 		first.transform.position = new Vector3(0, -20, 0);
@@ -140,7 +140,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J12_FallingElsewhereGoesToTheMenuAndWithRewindAllowedOnlyALaterFallReloads () {
+	public void FallingElsewhereGoesToTheMenuAndWithRewindAllowedOnlyALaterFallReloads () {
 		Level();
 		Game_State.rewind_allowed = true;
 		Run(0.5f);
@@ -164,7 +164,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J13_CheckpointKeepsThePlaceAndTheReloadStartsThereWithoutWhatLiesBehind () {
+	public void CheckpointKeepsThePlaceAndTheReloadStartsThereWithoutWhatLiesBehind () {
 		Engine.AddScene("checkpoint_1", () => {
 			Scenes.Level();
 			GameObject checkpoint = Scenes.Obj("checkpoint", null, 10, 1);
@@ -202,7 +202,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J14_RewindMovesTheBodiesBackAfterAFallAndWorksASecondTime () {
+	public void RewindMovesTheBodiesBackAfterAFallAndWorksASecondTime () {
 		Engine.AddScene("rewind_1", () => {
 			Scenes.Level();
 			Scenes.Box<RewindTrigger>(Scenes.Obj("rewind_start", null, 2, 1), 1, 2, true).start = true;
@@ -230,7 +230,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J14_AClearTriggerDropsTheRecords () {
+	public void AClearTriggerDropsTheRecords () {
 		Level();
 		Build(() => Scenes.Box<RewindTrigger>(Scenes.Obj("rewind_clear", null, 5, 1), 1, 2, true));
 		Game_State.rewind_allowed = true;
@@ -243,7 +243,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J15_AReloadWhileSignedInReportsTheStoryScore () {
+	public void AReloadWhileSignedInReportsTheStoryScore () {
 		Social.localUser.Authenticate(success => { });
 		Level();
 		Game_Data.data_stage_score = 500;
@@ -255,7 +255,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J15_SurvivalReportsToItsBoardWithTheAchievementFrom4000AndNothingWhenSignedOut () {
+	public void SurvivalReportsToItsBoardWithTheAchievementFrom4000AndNothingWhenSignedOut () {
 		Level();
 		Game_Data.data_stage_score = 4200;
 		Game_State.current_level = Game_Data.data_level_survival;
@@ -274,7 +274,7 @@ public class LevelTests : GameTest {
 	}
 
 	[Fact]
-	public void J16_PreviewTimerCountsDownThenKeepsCostingHearts () {
+	public void PreviewTimerCountsDownThenKeepsCostingHearts () {
 		Level();
 		Build(() => {
 			GameObject timer = Scenes.Obj("preview_timer");

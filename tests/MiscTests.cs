@@ -5,7 +5,7 @@ using Xunit;
 
 public class MiscTests : GameTest {
 	[Fact]
-	public void J46_TypedTextShowsWholeBeforeItIsRemoved () {
+	public void TypedTextShowsWholeBeforeItIsRemoved () {
 		Level();
 		TextAutoType typer = Build(() => {
 			TextMesh text = Scenes.Text("typed", "Hello world!");
@@ -30,7 +30,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J47_ASpeechBubbleShowsWrappedMirroredTextOnceForAWhile () {
+	public void ASpeechBubbleShowsWrappedMirroredTextOnceForAWhile () {
 		Level();
 		GameObject bubble = Scenes.Prefab("speech");
 		Scenes.Obj("bubble", bubble.transform);
@@ -59,7 +59,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J48_AModalHidesTheControlsUntilItsCloseButtonIsTouched () {
+	public void AModalHidesTheControlsUntilItsCloseButtonIsTouched () {
 		Level();
 		Transform gui = GameObject.Find("GUI Camera").transform;
 		GameObject close = Build(() => {
@@ -77,7 +77,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J49_ACutsceneLoadsItsSceneThroughAFadeAfterItsTime () {
+	public void ACutsceneLoadsItsSceneThroughAFadeAfterItsTime () {
 		Level();
 		Cutscene cut = Build(() => Scenes.Obj("cutscene").AddComponent<Cutscene>());
 		cut.sceneName = "menu_main";
@@ -92,7 +92,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J50_ASpriteAppearsAfterItsDelayScaledFromItsStartWithItsSounds () {
+	public void ASpriteAppearsAfterItsDelayScaledFromItsStartWithItsSounds () {
 		Level();
 		PlaceSprite sprite = Build(() => {
 			PlaceSprite script = Scenes.Obj("sprite").AddComponent<PlaceSprite>();
@@ -116,7 +116,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J50_DelayStartShowsTheRendererOrStartsTheAudioAfterItsDelay () {
+	public void DelayStartShowsTheRendererOrStartsTheAudioAfterItsDelay () {
 		Level();
 		DelayStart[] delayed = Build(() => {
 			GameObject shown = Scenes.Obj("shown");
@@ -135,7 +135,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J51_ObjectsGoAfterTheirDistanceOrTime () {
+	public void ObjectsGoAfterTheirDistanceOrTime () {
 		Level();
 		DistanceLimit moving = Build(() => {
 			GameObject go = Scenes.Obj("moving");
@@ -160,7 +160,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J52_TheCameraFollowsThePlayerWithinItsBoundsAndShakes () {
+	public void TheCameraFollowsThePlayerWithinItsBoundsAndShakes () {
 		Level();
 		SmoothFollow2DC follow = GameObject.Find("Main Camera").GetComponent<SmoothFollow2DC>();
 		Player.transform.position = new Vector3(20, 1, 0);
@@ -195,7 +195,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J52_TheLevelCameraFollowsXAndZoomingZoomsWhenThePlayerEnters () {
+	public void TheLevelCameraFollowsXAndZoomingZoomsWhenThePlayerEnters () {
 		Level();
 		SmoothFollow2DC_LEVEL follow = Build(() => {
 			GameObject go = Scenes.Obj("level_camera", null, 0, 4);
@@ -218,7 +218,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J53_OneBackgroundMusicIsKeptAcrossLoads () {
+	public void OneBackgroundMusicIsKeptAcrossLoads () {
 		Engine.AddScene("music_1", () => {
 			Scenes.Level();
 			Scenes.Obj("audio_ambient", null, 0, 0, "audio");
@@ -234,7 +234,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J54_AdsShowTheBannerOnceLoadedAndLaterScenesReuseItHidden () {
+	public void AdsShowTheBannerOnceLoadedAndLaterScenesReuseItHidden () {
 		Level();
 		AdvertisementManager shown = Build(() => Scenes.Obj("ads").AddComponent<AdvertisementManager>());
 		shown.enabled = true;
@@ -256,7 +256,7 @@ public class MiscTests : GameTest {
 		boneWeights = new[] { new BoneWeight { boneIndex0 = 0 }, new BoneWeight { boneIndex0 = 1 }, new BoneWeight { boneIndex0 = 1 } } };
 
 	[Fact]
-	public void J55_CombineChildMeshesMergesTheChildrenIntoItsOwnMesh () {
+	public void CombineChildMeshesMergesTheChildrenIntoItsOwnMesh () {
 		Level();
 		GameObject parent = Scenes.Obj("combined");
 		Build(() => {
@@ -274,7 +274,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J55_SkinnedMeshCombinerShiftsBonesAndPacksTheTexturesIntoAnAtlas () {
+	public void SkinnedMeshCombinerShiftsBonesAndPacksTheTexturesIntoAnAtlas () {
 		Level();
 		GameObject root = Scenes.Obj("skinned", null, 3, 0);
 		for (int i = 0; i < 2; i++) {
@@ -297,7 +297,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J56_ASpriteTakesItsParentsSortingLayer () {
+	public void ASpriteTakesItsParentsSortingLayer () {
 		Level();
 		GameObject parent = Scenes.Obj("parent");
 		parent.AddComponent<SpriteRenderer>().sortingLayerID = 3;
@@ -311,7 +311,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J58_TheSampleDoorOpensOnceEveryBlobIsDeadFromMeleeHits () {
+	public void TheSampleDoorOpensOnceEveryBlobIsDeadFromMeleeHits () {
 		JoystickLevel();
 		APSampleBlob[] blobs = Build(() => new[] { Scenes.Obj("blob1", null, 1, 1).AddComponent<APSampleBlob>(), Scenes.Obj("blob2", null, 2, 1).AddComponent<APSampleBlob>(), Scenes.Obj("blob_far", null, 9, 1).AddComponent<APSampleBlob>() });
 		Animator door = Build(() => {
@@ -329,7 +329,7 @@ public class MiscTests : GameTest {
 	}
 
 	[Fact]
-	public void J59_FallingToTheMinimumHeightRestartsTheScene () {
+	public void FallingToTheMinimumHeightRestartsTheScene () {
 		Level();
 		APSampleRestartOnDie restart = Build(() => Scenes.Obj("faller", null, 0, -50).AddComponent<APSampleRestartOnDie>());
 		Run(0.05f);

@@ -14,7 +14,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J6_AClickShootsABulletFromTheMuzzleWithTheEffectShownBriefly () {
+	public void AClickShootsABulletFromTheMuzzleWithTheEffectShownBriefly () {
 		Level();
 		Run(0.1f);
 		Click();
@@ -28,7 +28,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J6_ShootingInTheAirSlowsTimeUntilTheLanding () {
+	public void ShootingInTheAirSlowsTimeUntilTheLanding () {
 		Level();
 		Run(0.1f);
 		Player.transform.position = new Vector3(0, 3, 0);
@@ -40,7 +40,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J7_TheMouseAimsTheRightArm () {
+	public void TheMouseAimsTheRightArm () {
 		Level();
 		Engine.SetMouse(new Vector3(600, 300), false);
 		Engine.Step();
@@ -48,7 +48,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J7_AJoystickAimsTheArmAndACentredStickTurnsBoth () {
+	public void AJoystickAimsTheArmAndACentredStickTurnsBoth () {
 		JoystickLevel();
 		Vector3 stick = ScreenOf(GameObject.Find("Joystick"));
 		float right = Arm("Right").localEulerAngles.y, left = Arm("Left").localEulerAngles.y;
@@ -75,7 +75,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J8_PickupsSwitchTheGunAndAmmoThenItFallsBackToTheSingleGun () {
+	public void PickupsSwitchTheGunAndAmmoThenItFallsBackToTheSingleGun () {
 		Level();
 		PlayerGun gun = Player.GetComponent<PlayerGun>();
 		TextMesh counter = gun._gui_bulletsleft_textmesh;
@@ -113,7 +113,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J9_ABulletThatHitsStopsHidesLeavesAnImpactAndGoes () {
+	public void ABulletThatHitsStopsHidesLeavesAnImpactAndGoes () {
 		Level();
 		GameObject wall = Scenes.Obj("wall", null, 5, 1);
 		wall.AddComponent<BoxCollider2D>();
@@ -128,7 +128,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J10_OnScreenButtonsJumpGlideAndShoot () {
+	public void OnScreenButtonsJumpGlideAndShoot () {
 		JoystickLevel();
 		Run(0.2f);
 		Tap(ScreenOf(GameObject.Find("btn_shoot")));
@@ -143,7 +143,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J11_TouchingAnEnemyPushesItAwayAndCostsAHeartThenGivesTimeWithoutHarm () {
+	public void TouchingAnEnemyPushesItAwayAndCostsAHeartThenGivesTimeWithoutHarm () {
 		Level();
 		PlayerStats stats = Player.GetComponent<PlayerStats>();
 		Run(1.6f);
@@ -165,7 +165,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J11_TheLastHeartKillsThePlayerAndReloadsTheLevel () {
+	public void TheLastHeartKillsThePlayerAndReloadsTheLevel () {
 		Level();
 		PlayerStats stats = Player.GetComponent<PlayerStats>();
 		GameObject player = Player;
@@ -204,7 +204,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J43_ARopeBuildsItsJointsAndItsLineFollowsThem () {
+	public void ARopeBuildsItsJointsAndItsLineFollowsThem () {
 		Level();
 		Rope22D rope = Rope(out _);
 		Assert.Equal(5, rope.joints.Length);
@@ -219,7 +219,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J44_ThePlayerGrabsARopePieceAndLetsGoWhenLeavingIt () {
+	public void ThePlayerGrabsARopePieceAndLetsGoWhenLeavingIt () {
 		Level();
 		Rope22D rope = Rope(out GameObject grab);
 		Engine.Step();
@@ -236,7 +236,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J45_ThePlayerHangsOnALinkSwingsItAndJumpsOffKeepingTheRopeOffAWhile () {
+	public void ThePlayerHangsOnALinkSwingsItAndJumpsOffKeepingTheRopeOffAWhile () {
 		Level();
 		Transform[] links = Build(() => {
 			Transform chain = Scenes.Obj("chain", null, 20, 12).transform;
@@ -287,7 +287,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J57_AnimationEventsPlayWalkAndJumpSoundsAndTheStandAnimation () {
+	public void AnimationEventsPlayWalkAndJumpSoundsAndTheStandAnimation () {
 		Level();
 		PlayerAnimationEvents events = Player.GetComponentsInChildren<PlayerAnimationEvents>()[0];
 		events.audio_walk = Scenes.Clip("walk", 0.01f);

@@ -15,7 +15,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J33_AFallingRunnerDropsNearThePlayerRunsAlongTheGroundShakesTheCameraAndGoesWhenFar () {
+	public void AFallingRunnerDropsNearThePlayerRunsAlongTheGroundShakesTheCameraAndGoesWhenFar () {
 		Level();
 		FallAndRun runner = Thing<FallAndRun>("runner", 8, 0.4f);
 		Run(0.05f);
@@ -29,7 +29,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J33_FromBehindARunnerDropsOnceThePlayerIsPastAndABladeRunnerRunsWithoutShaking () {
+	public void FromBehindARunnerDropsOnceThePlayerIsPastAndABladeRunnerRunsWithoutShaking () {
 		Level();
 		FallAndRun runner = Thing<FallAndRun>("runner", 5, 6);
 		runner.fromBack = true;
@@ -47,7 +47,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J34_AFallingWallDropsWhenPassedAndStaysWhereItLands () {
+	public void AFallingWallDropsWhenPassedAndStaysWhereItLands () {
 		Level();
 		FallingWall wall = Thing<FallingWall>("wall", -5, 4);
 		wall.fallingSound = Scenes.Clip("thud");
@@ -62,7 +62,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J35_ASpikeTrapSpringsOnceAndFadesItsCover () {
+	public void ASpikeTrapSpringsOnceAndFadesItsCover () {
 		Level();
 		SpikeTrap trap = Thing<SpikeTrap>("trap", 10, 1, true);
 		Animation animation = Build(() => Scenes.Obj("anitrap2", trap.transform).AddComponent<Animation>());
@@ -81,7 +81,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J36_BladesSwingNearThePlayerAndSparkWithSoundOnContact () {
+	public void BladesSwingNearThePlayerAndSparkWithSoundOnContact () {
 		Level();
 		BladeSwing swing = Thing<BladeSwing>("swing", 30, 8);
 		swing.gameObject.AddComponent<Animation>()["swing"].wrapMode = WrapMode.Loop;
@@ -114,7 +114,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J37_ABombFlashesGrowsLosesItsShellAndIsGoneAfterASecond () {
+	public void ABombFlashesGrowsLosesItsShellAndIsGoneAfterASecond () {
 		Level();
 		GameObject blast = Scenes.Prefab("blast");
 		AttackBomb bomb = Build(() => {
@@ -143,7 +143,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J38_MovingPlatformsGoBackAndForthAndCarryThePlayer () {
+	public void MovingPlatformsGoBackAndForthAndCarryThePlayer () {
 		Level();
 		MoveLeftAndRight platform = Thing<MoveLeftAndRight>("platform", 0, -0.5f, false, true, 4, 1);
 		platform.tag = "ground";
@@ -175,7 +175,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J39_ATippingPlatformMakesThePlayerDynamicClampsItsSpeedAndCreaks () {
+	public void ATippingPlatformMakesThePlayerDynamicClampsItsSpeedAndCreaks () {
 		Level();
 		TippingElement tip = Thing<TippingElement>("tip", 0, 0, true, false, 3, 3);
 		tip.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(3, 1);
@@ -194,7 +194,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J40_ABridgeEdgeFollowsItsJointsAndABreakableOneFreesItsEndAfterItsSound () {
+	public void ABridgeEdgeFollowsItsJointsAndABreakableOneFreesItsEndAfterItsSound () {
 		Level();
 		Bridge bridge = Build(() => {
 			GameObject go = Scenes.Obj("bridge", null, 10, 0);
@@ -224,7 +224,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J41_StayInPlaceHoldsItsPlaceWithNoSpeed () {
+	public void StayInPlaceHoldsItsPlaceWithNoSpeed () {
 		Level();
 		StayInPlace stay = Thing<StayInPlace>("stay", 5, 5, false, false);
 		stay.rigidbody2D.velocity = new Vector2(5, 5);
@@ -234,7 +234,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J42_AStageButtonStopsSpinningAndShowsAndMovesItsTarget () {
+	public void AStageButtonStopsSpinningAndShowsAndMovesItsTarget () {
 		Level();
 		StageButton button = Thing<StageButton>("button", 10, 1, true);
 		button.gameObject.AddComponent<Rotate>();
@@ -255,7 +255,7 @@ public class TrapTests : GameTest {
 	}
 
 	[Fact]
-	public void J42_AShootableButtonIsPressedByABullet () {
+	public void AShootableButtonIsPressedByABullet () {
 		Level();
 		StageButton button = Thing<StageButton>("button", 30, 8, true);
 		button.shootable = true;
